@@ -41,16 +41,21 @@ namespace GoodHabbs.Data.Repository
         private void InitializeMappers()
         {
 
-            var config = new MapperConfiguration(cfg => {
+            Mapper.Initialize(cfg => {
                 cfg.CreateMap<BaseEntity, BaseModel>();
                 cfg.CreateMap<BaseModel, BaseEntity>();
 
                 cfg.CreateMap<ProductEntity, Product>();
                 cfg.CreateMap<Product, ProductEntity>();
+
+                cfg.CreateMap<SiteUserEntity, SiteUser>();
+                cfg.CreateMap<SiteUser, SiteUserEntity>();
+
+                cfg.CreateMap<TokenEntity, Token>();
+                cfg.CreateMap<Token, TokenEntity>();
                 
             });
 
-            IMapper mapper = config.CreateMapper();
 
             
         }        
