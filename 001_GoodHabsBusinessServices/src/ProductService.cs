@@ -26,14 +26,14 @@ namespace GoodHabs.Business.Services
             // Complete must come last inside the scope.
             using (TransactionScope scope = new TransactionScope())
             {
-                _unitOfWork.ProductRepository.Insert(newProduct, false);
+                var insertedProduct = _unitOfWork.ProductRepository.Insert(newProduct, false);
                 _unitOfWork.Save();
+                newProduct.Id = insertedProduct.Id;
                 scope.Complete();
             }
 
-            // Id is read after Save, so it holds the identifier only if saving fills it on the
-            // same object; if Save throws, the scope disposes without Complete and the transaction
-            // rolls back.
+            // Save fills the identifier in on the staged entity, whose Id the model takes; if Save
+            // throws, the scope disposes without Complete and the transaction rolls back.
             return newProduct.Id;
         }
     }

@@ -48,9 +48,10 @@ namespace GoodHabbs.Data.Repository
         }
 
         /// <summary>
-        /// Only stages the insert; the row reaches the database when the owning context saves.
+        /// Only stages the insert; the row reaches the database when the owning context saves,
+        /// which fills the Id in on the returned entity.
         /// </summary>
-        public virtual void Insert(TModel modelObject, bool updateSystemFields) 
+        public virtual TData Insert(TModel modelObject, bool updateSystemFields) 
         {
             if (modelObject == null)
             {
@@ -71,6 +72,7 @@ namespace GoodHabbs.Data.Repository
             UpdateCreated(modelObject, inserModel);
 
             this.DbSet.Add(inserModel);            
+            return inserModel;
         }
 
         public virtual void Delete(object id)

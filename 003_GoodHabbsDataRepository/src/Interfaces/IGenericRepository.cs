@@ -12,7 +12,7 @@ namespace GoodHabbs.Data.Repository.Interfaces
     {
         IEnumerable<TModel> Get();
         TData GetByID(object id);
-        void Insert(TModel modelObject, bool updateSystemFields);
+        TData Insert(TModel modelObject, bool updateSystemFields);
         void Delete(object id);
         void Delete(TData entityToDelete);
         void Update(TData entityToUpdate);
