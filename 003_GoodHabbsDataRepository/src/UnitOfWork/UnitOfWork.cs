@@ -64,7 +64,7 @@ namespace GoodHabbs.Data.Repository.UnitOfWork
         }     
         /// <summary>
         /// On validation failure, each failing entity and property is appended to a log file before
-        /// the exception is rethrown.
+        /// the exception is rethrown; a log file that can't be written doesn't replace it.
         /// </summary>
         public void Save()
         {
@@ -87,7 +87,12 @@ namespace GoodHabbs.Data.Repository.UnitOfWork
                             , ve.PropertyName, ve.ErrorMessage));
                     }
                 }
-                System.IO.File.AppendAllLines(@"C:\errors.txt", outputLines);
+                try
+                {
+                    System.IO.File.AppendAllLines(@"C:\errors.txt", outputLines);
+                }
+                catch (IOException) { }
+                catch (UnauthorizedAccessException) { }
 
                 // Rethrowing with throw ex resets the stack trace to this line.
                 throw ex;
