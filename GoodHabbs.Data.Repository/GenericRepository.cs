@@ -35,11 +35,9 @@ namespace GoodHabbs.Data.Repository
 
         public virtual IEnumerable<TModel> Get()
         {
-            IQueryable<TData> query = this.DbSet;
             // Runs the query in full before mapping, so every row of the table is loaded into
             // memory.
-            IEnumerable<TModel> modelList = Mapper.Map<List<TData>, IEnumerable<TModel>>(query.ToList());
-            return modelList;
+            return Mapper.Map<List<TData>, IEnumerable<TModel>>(this.DbSet.ToList());
         }        
 
         public virtual TData GetByID(object id)
@@ -58,21 +56,21 @@ namespace GoodHabbs.Data.Repository
                 throw new Exception("Cannot save null object");
             }
             // Hits the database to reject a model whose Id already matches a stored row.
-            var existingModel = this.DbSet.FirstOrDefault(model => model.Id == modelObject.Id);
+            var existingEntity = this.DbSet.FirstOrDefault(entity => entity.Id == modelObject.Id);
 
-            if (existingModel != null)
+            if (existingEntity != null)
             {
                 throw new Exception("Item already exist; use Save method instead");
             }                       
             
-            var inserModel = Mapper.Map<TModel, TData>(modelObject);
+            var newEntity = Mapper.Map<TModel, TData>(modelObject);
 
             // Stamps creation and modification fields on both the entity and the passed model, so
             // the caller's model shows the saved audit values.
-            UpdateCreated(modelObject, inserModel);
+            UpdateCreated(modelObject, newEntity);
 
-            this.DbSet.Add(inserModel);            
-            return inserModel;
+            this.DbSet.Add(newEntity);
+            return newEntity;
         }
 
         public virtual void Delete(object id)
@@ -123,10 +121,9 @@ namespace GoodHabbs.Data.Repository
         // Basic Queries
         public IEnumerable<TModel> Get(Func<TData, Boolean> where)
         {
-            IEnumerable<TModel> modelList = Mapper.Map<List<TData>, IEnumerable<TModel>>(
+            return Mapper.Map<List<TData>, IEnumerable<TModel>>(
               this.DbSet.Where(where).ToList()
             );
-            return modelList;
         }
 
         /// <summary>

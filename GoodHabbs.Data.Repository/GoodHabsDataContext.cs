@@ -35,7 +35,7 @@ namespace GoodHabbs.Data.Repository
             
             // Reading one user forces the context to initialize, which runs the migration and seed
             // now rather than on first real use.
-            SiteUserEntity user = SiteUsers.FirstOrDefault();          
+            SiteUsers.FirstOrDefault();
 
         }
         private void InitializeMappers()
