@@ -8,5 +8,9 @@ if ! ls /usr/lib/postgresql/*/bin/postgres >/dev/null 2>&1; then
 fi
 version=$(ls /usr/lib/postgresql | sort -V | tail -n 1)
 pg_lsclusters -h | grep -q "^$version main" || pg_createcluster "$version" main >/dev/null
-pg_ctlcluster "$version" main status >/dev/null || pg_ctlcluster "$version" main start
+# A killed server leaves its pid and lock files, whose pid a new process may have taken: go by pg_isready.
+if ! pg_isready -q; then
+  rm -f "/var/lib/postgresql/$version/main/postmaster.pid" /var/run/postgresql/.s.PGSQL.5432.lock
+  pg_ctlcluster "$version" main start
+fi
 runuser -u postgres -- psql -qc "ALTER USER postgres PASSWORD 'postgres'"
